@@ -1,0 +1,17 @@
+using System.Globalization;
+
+
+namespace BrivaFen.Localization
+{
+    internal class Localize: ILocalize
+    {
+
+        public CultureInfo GetCurrentCultureInfo()
+        {
+
+            // Settings.Lang must be a valid culture name, or this throws.
+            return new CultureInfo(Settings.Lang);
+
+        }
+    }
+}
