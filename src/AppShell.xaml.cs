@@ -4,7 +4,6 @@ using BrivaFen.Views;
 using BrivaFen.Localization;
 using System.Globalization;
 using System.Resources;
-using BrivaFen.Data;
 
 namespace BrivaFen
 {

@@ -1,4 +1,7 @@
 using System.Globalization;
+using Xamarin.Forms;
+
+[assembly: Dependency(typeof(BrivaFen.Localization.Localize))]
 
 
 namespace BrivaFen.Localization

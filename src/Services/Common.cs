@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Content.Res;
 using Android.Util;
 using Newtonsoft.Json;
 using Nancy.Json;

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using System;
 using Xamarin.Essentials;
 using Newtonsoft.Json.Linq;
-using BrivaFen.Controls;
 using BrivaFen.Views;
 
 namespace BrivaFen.ViewModels

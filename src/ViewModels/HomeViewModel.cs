@@ -13,7 +13,6 @@ using BrivaFen.Services;
 using BrivaFen.Models;
 using Xamarin.Essentials;
 using System.Linq;
-using BrivaFen.Controls;
 using BrivaFen.Localization;
 using System.Timers;
 using BrivaFen.Views;

@@ -6,13 +6,11 @@ using System.Net.Sockets;
 using System.Net;
 using System.Text;
 using Newtonsoft.Json.Linq;
-using BrivaFen.Utils;
 using Android.Util;
 using Xamarin.Essentials;
 using System.Timers;
 using Android.Content;
 using Android.Net;
-using static Android.Manifest;
 using SuperSocket.ClientEngine;
 
 namespace BrivaFen.ViewModels
@@ -79,7 +77,7 @@ namespace BrivaFen.ViewModels
 
         private void LoginSuccess(string[] arg)
         {
-            Timer.Stop();
+            Timer?.Stop();
             Settings.IsLogin = true;
             Settings.IsFristLogin = false;
             this.MessageLabel = "登陆成功！";
@@ -98,7 +96,7 @@ namespace BrivaFen.ViewModels
             
             Device.BeginInvokeOnMainThread(delegate () {
                 this.MessageLabel = arg[0];
-                Timer.Stop();
+                Timer?.Stop();
             });
         }
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using System.Collections.ObjectModel;
 using BrivaFen.Models;
-using BrivaFen.Controls;
 namespace BrivaFen.ViewModels
 {
     class SelectProxyModePageViewMode : ViewModelBase

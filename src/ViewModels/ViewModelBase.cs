@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
-using BrivaFen.Controls;
 using BrivaFen.Services;
 
 namespace BrivaFen.ViewModels
