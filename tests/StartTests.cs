@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Sockets;
 using BrivaFen.ViewModels;
 using BrivaFen.Views;
 using Xamarin.Forms;
@@ -20,6 +22,19 @@ namespace BrivaFen.Tests
             WaitFor(() => Global.EasyClient.IsConnected);
             SignIn("user@example.com");
             WaitFor(() => MainPage is AppShell);
+        }
+
+        [Fact]
+        public void HeartbeatReconnectsADroppedConnection()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            Start(((IPEndPoint)server.LocalEndpoint).Port, waitForServer: false);
+            server.AcceptSocket().Close();
+            WaitFor(() => !Global.EasyClient.IsConnected);
+            Assert.True(server.AcceptSocketAsync().Wait(12000));
+            WaitFor(() => Global.EasyClient.IsConnected);
+            server.Stop();
         }
 
         [Fact]
