@@ -68,6 +68,7 @@ namespace BrivaFen.Tests
             Tap(home, "代理模式");
             WaitFor(() => Shown is SelectProxyModePage);
             var page = Shown;
+            WaitFor(() => ((ViewModelBase)page.BindingContext).Commands.ContainsKey("Select"));
             var modes = OnMain(() =>
             {
                 var list = All<CollectionView>(page).Single();

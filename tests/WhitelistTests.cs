@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using BrivaFen.Models;
 using BrivaFen.ViewModels;
 using BrivaFen.Views;
@@ -16,6 +17,8 @@ namespace BrivaFen.Tests
             OnMain(() => Shell.Current.CurrentItem.CurrentItem = Shell.Current.CurrentItem.Items[1]);
             Tap(Shown, "应用白名单");
             WaitFor(() => Shown is DisallowedApplicationPage page && ((DisallowedApplicationPageModel)page.BindingContext).Items.Count > 0);
+            // The model sets the whitelist just after the app list.
+            Thread.Sleep(300);
             return (DisallowedApplicationPage)Shown;
         }
 
@@ -62,6 +65,7 @@ namespace BrivaFen.Tests
             SignedIn();
             TapApp(Open(), 1, "Maps");
             OnMain(() => Shell.Current.SendBackButtonPressed());
+            WaitFor(() => Shown is ConfigsPage);
 
             var model = (DisallowedApplicationPageModel)Open().BindingContext;
             WaitFor(() => model.SelectItems.Count == 1);
