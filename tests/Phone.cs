@@ -21,9 +21,13 @@ namespace BrivaFen.Tests
     static class Phone
     {
         public static readonly int ServerPort = LoginServer.Start(0);
+        // Kept as the launcher keeps it: MessagingCenter holds its subscriptions weakly.
         static MainActivity activity;
 
-        /// <summary>A new start of the app's process, with the settings store pointed at the server.</summary>
+        /// <summary>
+        /// A new start of the app's process (the last one's timer, connection and subscriptions
+        /// end), with the settings store pointed at the server.
+        /// </summary>
         public static void Start(int port = 0, bool waitForServer = true, bool keepSettings = false)
         {
             App.AutoConnectTimer?.Dispose();
