@@ -104,6 +104,13 @@ namespace BrivaFen.Tests
             return section.Stack.LastOrDefault() ?? ((IShellContentController)section.CurrentItem).GetOrCreateContent();
         });
 
+        /// <summary>Taps the Shell's tab at this index and gives its page.</summary>
+        public static Page Tab(int index)
+        {
+            OnMain(() => Shell.Current.CurrentItem.CurrentItem = Shell.Current.CurrentItem.Items[index]);
+            return Shown;
+        }
+
         public static IEnumerable<Element> All(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
 

@@ -12,17 +12,11 @@ namespace BrivaFen.Tests
 {
     public class SettingsTests
     {
-        static Page SettingsTab()
-        {
-            OnMain(() => Shell.Current.CurrentItem.CurrentItem = Shell.Current.CurrentItem.Items[2]);
-            return Shown;
-        }
-
         [Fact]
         public void SettingsTabShowsVersionAndOpensLinks()
         {
             SignedIn();
-            var page = SettingsTab();
+            var page = Tab(2);
             OnMain(() => Assert.NotNull(Label(page, "1.0.3")));
             Tap(page, "官方网站");
             Assert.Equal("https://www.vpn-provider.example/", Browser.LastOpened);
@@ -40,7 +34,7 @@ namespace BrivaFen.Tests
             OnMain(() => All<Switch>(home).Single().IsToggled = true);
             Assert.NotNull(VpnService.Running);
 
-            Click(SettingsTab(), "退出登录");
+            Click(Tab(2), "退出登录");
             Assert.IsType<LoginPage>(Shown);
             Assert.False(Settings.IsLogin);
             Assert.Equal("node1.example", Settings.ServerAddr);

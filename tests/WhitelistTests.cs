@@ -14,8 +14,7 @@ namespace BrivaFen.Tests
     {
         static DisallowedApplicationPage Open()
         {
-            OnMain(() => Shell.Current.CurrentItem.CurrentItem = Shell.Current.CurrentItem.Items[1]);
-            Tap(Shown, "应用白名单");
+            Tap(Tab(1), "应用白名单");
             WaitFor(() => Shown is DisallowedApplicationPage page && ((DisallowedApplicationPageModel)page.BindingContext).Items.Count > 0);
             // The model sets the whitelist just after the app list.
             Thread.Sleep(300);
