@@ -28,7 +28,7 @@ namespace Android.Content.PM
 
     public class PackageManager
     {
-        public static string AppsFile = Path.Combine(System.AppContext.BaseDirectory, "installed_apps.txt");
+        static readonly string AppsFile = Path.Combine(System.AppContext.BaseDirectory, "installed_apps.txt");
 
         public IList<PackageInfo> GetInstalledPackages(PackageInfoFlags flags) =>
             File.ReadAllLines(AppsFile).Where(line => line.Trim() != "").Select(line => line.Split(','))

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using SuperSocket.ProtoBase;
 
@@ -76,7 +77,7 @@ namespace SuperSocket.ClientEngine
                 while ((n = await s.ReceiveAsync(buffer, SocketFlags.None)) > 0)
                 {
                     pending.AddRange(buffer.Take(n));
-                    while ((end = pending.ToArray().AsSpan().IndexOf(terminator)) >= 0)
+                    while ((end = CollectionsMarshal.AsSpan(pending).IndexOf(terminator)) >= 0)
                     {
                         var message = pending.GetRange(0, end).ToArray();
                         pending.RemoveRange(0, end + terminator.Length);
