@@ -1,12 +1,13 @@
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using BrivaFen.ViewModels;
+using Xamarin.Essentials;
 
 namespace BrivaFen
 {
     /// <summary>
-    /// Each property reads and writes CrossSettings under its own property name, so renaming a
-    /// property orphans the value already stored on the device.
+    /// Each property reads and writes CrossSettings (Password: SecureStorage) under its own
+    /// property name, so renaming a property orphans the value already stored on the device.
     /// </summary>
     public static class Settings
     {
@@ -48,11 +49,11 @@ namespace BrivaFen
         {
             get
             {
-                return AppSettings.GetValueOrDefault(nameof(Password), "");
+                return SecureStorage.GetAsync(nameof(Password)).Result ?? "";
             }
             set
             {
-                AppSettings.AddOrUpdateValue(nameof(Password), value);
+                SecureStorage.SetAsync(nameof(Password), value).Wait();
             }
         }
 
@@ -304,12 +305,13 @@ namespace BrivaFen
 
 
         /// <summary>
-        /// Wipes every key in the store, including credentials, language and server, so each getter
-        /// falls back to its default afterwards.
+        /// Wipes every key in the store, including credentials (the password in SecureStorage),
+        /// language and server, so each getter falls back to its default afterwards.
         /// </summary>
         public static void Clear()
         {
             AppSettings.Clear();
+            SecureStorage.Remove(nameof(Password));
         }
 
 

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Linq;
 using System.Text.RegularExpressions;
 using BrivaFen.ViewModels;
@@ -41,6 +42,14 @@ namespace BrivaFen.Tests
             OnMain(() => All<RefreshView>(home).Single().IsRefreshing = true);
             WaitFor(() => model.Items != before && !model.IsRefreshing);
             Assert.Equal(2, model.Items.Count);
+
+            // Without a connection it connects first, and doesn't hold the main thread meanwhile.
+            Global.EasyClient.Close();
+            before = model.Items;
+            var watch = Stopwatch.StartNew();
+            OnMain(() => All<RefreshView>(home).Single().IsRefreshing = true);
+            Assert.True(watch.ElapsedMilliseconds < 1000);
+            WaitFor(() => model.Items != before && !model.IsRefreshing);
         }
 
         [Fact]

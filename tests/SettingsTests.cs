@@ -37,6 +37,7 @@ namespace BrivaFen.Tests
             Click(Tab(2), "退出登录");
             Assert.IsType<LoginPage>(Shown);
             Assert.False(Settings.IsLogin);
+            Assert.Equal("", Settings.Password);
             Assert.Equal("node1.example", Settings.ServerAddr);
             Assert.False(Global.EasyClient.IsConnected);
             Assert.Null(VpnService.Running);

@@ -21,6 +21,7 @@ namespace BrivaFen.Tests
         {
             var home = SignedIn();
             var model = (HomeViewModel)home.BindingContext;
+            Assert.Equal("", Plugin.Settings.CrossSettings.Current.GetValueOrDefault(nameof(Settings.Password), ""));
             OnMain(() =>
             {
                 Assert.Equal(new[] { "Premium", "Basic" }, model.Items.Select(p => p.Package));
@@ -55,6 +56,9 @@ namespace BrivaFen.Tests
             Start(((IPEndPoint)silent.LocalEndpoint).Port);
             var page = Shown;
             SignIn("user@example.com");
+            var first = OnMain(() => ((LoginViewModel)page.BindingContext).Timer);
+            SignIn("user@example.com");
+            Assert.False(first.Enabled);
             Assert.Equal("登陆中。。。", Message(page));
             WaitFor(() => Message(page) == "登陆超时,请重试！");
             silent.Stop();
@@ -82,8 +86,12 @@ namespace BrivaFen.Tests
             WaitFor(() => MainPage is AppShell);
             Assert.False(Settings.IsFristLogin);
             var model = (HomeViewModel)Shown.BindingContext;
+            Answer("LOGIN#success#{\"result\":\"success\",\"name\":\"A\",\"email\":\"a@example.com\",\"package\":[]}");
+            WaitFor(() => model.IsBlankProduct && !model.IsRefreshing);
             Answer("LOGIN#success#{\"result\":\"success\",\"name\":\"A\",\"email\":\"a@example.com\",\"package\":[{\"package\":\"P\",\"traffic\":\"0\",\"nodes\":[]}]}");
             WaitFor(() => model.Items.Count == 1 && model.Items[0].Package == "P");
+            Assert.True(model.HaveProduct);
+            Assert.False(model.IsBlankProduct);
             script.Stop();
         }
 

@@ -67,8 +67,12 @@ namespace BrivaFen.Tests
             WaitFor(() => Shown is ConfigsPage);
 
             var model = (DisallowedApplicationPageModel)Open().BindingContext;
-            WaitFor(() => model.SelectItems.Count == 1);
-            Assert.Contains("Maps", Names(model.Items));
+            WaitFor(() => model.SelectItems.Count == 1 && !Names(model.Items).Contains("Maps"));
+            OnMain(() =>
+            {
+                All<Entry>(Shown).Single().Text = "Maps";
+                ((IEntryController)All<Entry>(Shown).Single()).SendCompleted();
+            });
             TapApp(Shown, 1, "Maps");
             Assert.Equal(new[] { "Maps" }, Names(model.SelectItems));
             Assert.Contains("Maps", Names(model.Items));

@@ -45,7 +45,7 @@ namespace BrivaFen.Services
 
             try
             {
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 string get = await client.GetStringAsync("https://api.iplocation.net/?ip=" + ipaddr);
 
                 JavaScriptSerializer serializer = new JavaScriptSerializer();

@@ -36,6 +36,7 @@ namespace BrivaFen.ViewModels
                     {
                         ObservableCollection<PackageAppInfo> selectItems = Newtonsoft.Json.JsonConvert.DeserializeObject<ObservableCollection<PackageAppInfo>>(Settings.VPN_DisallowedApplication);
                         this.SelectItems = selectItems;
+                        Items = new ObservableCollection<PackageAppInfo>(ins.Where(x => !selectItems.Any(s => s.PackageName == x.PackageName)));
                     }
                     catch (Exception e)
                     {

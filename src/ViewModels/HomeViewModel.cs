@@ -125,6 +125,8 @@ namespace BrivaFen.ViewModels
                 Common.GetUser(arg);
                 if (Global.Users.Packages.Count>0)
                 {
+                    IsBlankProduct = false;
+                    HaveProduct = true;
                     this.Items = Global.Users.Packages;
                     Task.Run(new Action(() =>
                     {
@@ -329,7 +331,7 @@ namespace BrivaFen.ViewModels
 
         public static System.Timers.Timer timer { get; set; }
 
-        private void RefreshCommand(object obj)
+        private async void RefreshCommand(object obj)
         {
 
             if (Global.EasyClient.IsConnected)
@@ -345,8 +347,11 @@ namespace BrivaFen.ViewModels
             }
             else
             {
-                Global.EasyClient.ConnectAsync(new IPEndPoint(IPAddress.Parse(Common.getIP(Settings.ServerAddr)), Settings.ServerPort));
-                Thread.Sleep(1000);
+                timer = new System.Timers.Timer();
+                timer.Interval = 10000;
+                timer.Elapsed += Timer_Elapsed;
+                timer.Start();
+                await Global.EasyClient.ConnectAsync(new IPEndPoint(IPAddress.Parse(Common.getIP(Settings.ServerAddr)), Settings.ServerPort));
                 string un = Settings.Email;
                 string ps = Settings.Password;
                 Global.EasyClient.Send(Encoding.UTF8.GetBytes("LOGIN:" + un + "," + ps + "\r\n"));
@@ -355,6 +360,7 @@ namespace BrivaFen.ViewModels
 
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            (sender as System.Timers.Timer).Dispose();
             if (this.IsRefreshing)
             {
                 IsRefreshing = false;

@@ -143,7 +143,7 @@ namespace BrivaFen.ViewModels
                 Settings.Email = Email;
                 Settings.Password = Password;
 
-               
+                Timer?.Stop();
 
                 if (Global.EasyClient.IsConnected)
                 {

@@ -31,8 +31,8 @@ namespace BrivaFen.Views
         {
 
             Console.WriteLine(Settings.IsLogin);
-            SecureStorage.SetAsync(Global.DrviceID, "136245052");
-            SecureStorage.GetAsync(Global.DrviceID);
+            SecureStorage.SetAsync(nameof(Global.DrviceID), "136245052");
+            SecureStorage.GetAsync(nameof(Global.DrviceID));
             Settings.Lang = "zh-CN";
             // Culture is set on both the thread and AppResources before the rebuild so the new
             // page's lookups use it.

@@ -1,11 +1,13 @@
 // Stand-in for Xamarin.Essentials (whose calls throw off a device): Connectivity from this
 // machine's network interfaces, Browser printing what it opens, AppInfo from the device's package
-// list, SecureStorage in memory.
+// list, SecureStorage in a file.
 using System;
-using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 
 namespace Xamarin.Essentials
 {
@@ -75,16 +77,32 @@ namespace Xamarin.Essentials
         public static string VersionString => Context.PackageManager.GetPackageInfo(PackageName, 0).VersionName;
     }
 
+    /// <summary>The device's key store, kept in a file beside the program so that it lasts across restarts.</summary>
     public static class SecureStorage
     {
-        static readonly ConcurrentDictionary<string, string> values = new ConcurrentDictionary<string, string>();
+        static readonly string FileName = Path.Combine(AppContext.BaseDirectory, "secure_storage.json");
 
-        public static Task SetAsync(string key, string value)
+        static Dictionary<string, string> Read() => File.Exists(FileName)
+            ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FileName))
+            : new Dictionary<string, string>();
+
+        static T Access<T>(string key, Func<Dictionary<string, string>, T> change)
         {
-            values[key] = value;
-            return Task.CompletedTask;
+            if (string.IsNullOrWhiteSpace(key))
+                throw new ArgumentNullException(nameof(key));
+            lock (FileName)
+            {
+                var values = Read();
+                var result = change(values);
+                File.WriteAllText(FileName, JsonConvert.SerializeObject(values));
+                return result;
+            }
         }
 
-        public static Task<string> GetAsync(string key) => Task.FromResult(values.TryGetValue(key, out var value) ? value : null);
+        public static Task SetAsync(string key, string value) => Task.FromResult(Access(key, values => values[key] = value));
+
+        public static Task<string> GetAsync(string key) => Task.FromResult(Access(key, values => values.TryGetValue(key, out var value) ? value : null));
+
+        public static bool Remove(string key) => Access(key, values => values.Remove(key));
     }
 }
