@@ -82,27 +82,43 @@ namespace Xamarin.Essentials
     {
         static readonly string FileName = Path.Combine(AppContext.BaseDirectory, "secure_storage.json");
 
-        static Dictionary<string, string> Read() => File.Exists(FileName)
-            ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FileName))
-            : new Dictionary<string, string>();
-
-        static T Access<T>(string key, Func<Dictionary<string, string>, T> change)
+        static Dictionary<string, string> Read(string key)
         {
             if (string.IsNullOrWhiteSpace(key))
                 throw new ArgumentNullException(nameof(key));
-            lock (FileName)
-            {
-                var values = Read();
-                var result = change(values);
-                File.WriteAllText(FileName, JsonConvert.SerializeObject(values));
-                return result;
-            }
+            return File.Exists(FileName)
+                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FileName))
+                : new Dictionary<string, string>();
         }
 
-        public static Task SetAsync(string key, string value) => Task.FromResult(Access(key, values => values[key] = value));
+        static void Write(Dictionary<string, string> values) => File.WriteAllText(FileName, JsonConvert.SerializeObject(values));
 
-        public static Task<string> GetAsync(string key) => Task.FromResult(Access(key, values => values.TryGetValue(key, out var value) ? value : null));
+        public static Task SetAsync(string key, string value)
+        {
+            lock (FileName)
+            {
+                var values = Read(key);
+                values[key] = value;
+                Write(values);
+            }
+            return Task.CompletedTask;
+        }
 
-        public static bool Remove(string key) => Access(key, values => values.Remove(key));
+        public static Task<string> GetAsync(string key)
+        {
+            lock (FileName)
+                return Task.FromResult(Read(key).TryGetValue(key, out var value) ? value : null);
+        }
+
+        public static bool Remove(string key)
+        {
+            lock (FileName)
+            {
+                var values = Read(key);
+                var removed = values.Remove(key);
+                Write(values);
+                return removed;
+            }
+        }
     }
 }
