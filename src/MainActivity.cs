@@ -51,7 +51,7 @@ namespace BrivaFen
             {
                 builder.AddDisallowedApplication(app.PackageName);
             }
-            vpnService.Start(builder, JsonConvert.SerializeObject(new { node.Type, node.Server, node.Port, node.Uuid, node.Aletrid, node.Net, node.Path, node.Host, Settings.RuteMode }));
+            vpnService.Start(builder, JsonConvert.SerializeObject(new { node.Type, node.Server, node.Port, node.Uuid, node.AlterId, node.Net, node.Path, node.Host, Settings.RuteMode }));
             Global.V2rayStatus = true;
         }
 

@@ -108,7 +108,7 @@ namespace BrivaFen.Tests
             Assert.Equal("-1 GB", packages[1].Traffic);
             var node = packages[1].Nodes[1];
             Assert.Equal(new object[] { 1, "N1", "h1", "2", "h1", "/p1", "tcp", "8", "u1", "vless" },
-                new object[] { node.GroupId, node.Name, node.Server, node.Port, node.Host, node.Path, node.Net, node.Aletrid, node.Uuid, node.Type });
+                new object[] { node.GroupId, node.Name, node.Server, node.Port, node.Host, node.Path, node.Net, node.AlterId, node.Uuid, node.Type });
         }
     }
 }

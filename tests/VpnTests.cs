@@ -49,7 +49,7 @@ namespace BrivaFen.Tests
             Assert.Equal("Seoul", model.Select_node);
             Assert.Equal((1500, "26.26.26.2/24", "223.5.5.5", "0.0.0.0/0", "com.tencent.mm"),
                 (tunnel.Interface.Mtu, tunnel.Interface.Addresses.Single(), tunnel.Interface.DnsServers.Single(), tunnel.Interface.Routes.Single(), tunnel.Interface.DisallowedApplications.Single()));
-            Assert.Equal("{\"Type\":\"vmess\",\"Server\":\"::1\",\"Port\":\"21083\",\"Uuid\":\"b831381d-6324-4d53-ad4f-8cda48b30811\",\"Aletrid\":\"0\",\"Net\":\"tcp\",\"Path\":\"\",\"Host\":\"::1\",\"RuteMode\":3}", tunnel.Config);
+            Assert.Equal("{\"Type\":\"vmess\",\"Server\":\"::1\",\"Port\":\"21083\",\"Uuid\":\"b831381d-6324-4d53-ad4f-8cda48b30811\",\"AlterId\":\"0\",\"Net\":\"tcp\",\"Path\":\"\",\"Host\":\"::1\",\"RuteMode\":3}", tunnel.Config);
 
             Toggle(home, false);
             Assert.Null(VpnService.Running);

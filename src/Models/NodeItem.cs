@@ -22,7 +22,7 @@ namespace BrivaFen.Models
         public string net;
         public string path;
         public string host;
-        public string aletrid;
+        public string alterId;
         public string delay;
         public string isconnect;
         public string country;
@@ -39,7 +39,7 @@ namespace BrivaFen.Models
         public string Net { get => net; set => SetProperty(ref net, value); }
         public string Path { get => path; set => SetProperty(ref path, value); }
         public string Host { get => host; set => SetProperty(ref host, value); }
-        public string Aletrid { get => aletrid; set => SetProperty(ref aletrid, value); }
+        public string AlterId { get => alterId; set => SetProperty(ref alterId, value); }
         public string Delay { get => delay; set => SetProperty(ref delay, value); }
         public string Isconnect { get => isconnect; set => SetProperty(ref isconnect, value); }
         public string Country { get => country; set => SetProperty(ref country, value); }

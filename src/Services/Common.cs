@@ -112,7 +112,7 @@ namespace BrivaFen.Services
                     Node.Server = str.Split('|')[1];
                     Node.Port = str.Split('|')[2];
                     Node.Uuid = pik.uuid;
-                    Node.Aletrid = str.Split('|')[9];
+                    Node.AlterId = str.Split('|')[9];
                     Node.Host = str.Split('|')[1];
                     Node.Path = str.Split('|')[6];
                     Node.Net = str.Split('|')[7];
