@@ -88,7 +88,7 @@ namespace BrivaFen
                         {
                             delay = "超时";
                         }
-                        Device.BeginInvokeOnMainThread(() => HomeViewModel.TestRult(node.GroupId, nodeId, delay));
+                        Device.BeginInvokeOnMainThread(() => HomeViewModel.TestResult(node.GroupId, nodeId, delay));
                     });
                 }
             }

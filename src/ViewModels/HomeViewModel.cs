@@ -284,7 +284,7 @@ namespace BrivaFen.ViewModels
         }
         public static HomeViewModel homeViewModel { set; get; }
 
-        public static void TestRult(int groupId,int nodeId,string delay)
+        public static void TestResult(int groupId,int nodeId,string delay)
         {
             homeViewModel.Items[groupId].Nodes[nodeId].Delay = delay;
         }
