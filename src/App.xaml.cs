@@ -32,7 +32,7 @@ namespace BrivaFen
             // reachable.
             Global.EasyClient.ConnectAsync(new IPEndPoint(IPAddress.Parse(Common.getIP(Settings.ServerAddr)), Settings.ServerPort));
 
-            HartCheck();
+            HeartbeatCheck();
             // Chooses the first page from the saved login flag alone, without waiting for the
             // connection.
             if (Settings.IsLogin)
@@ -58,7 +58,7 @@ namespace BrivaFen
         {
         }
 
-        public void HartCheck()
+        public void HeartbeatCheck()
         {
             AutoConnectTimer = new Timer();
             AutoConnectTimer.Interval = 5000;
