@@ -4,7 +4,7 @@ using BrivaFen.ViewModels;
 
 namespace BrivaFen.Models
 {  
-    public class  PackageItemRresult
+    public class  PackageItemResult
     {
 
         public string package { get; set; }
@@ -19,13 +19,13 @@ namespace BrivaFen.Models
     }
 
 
-    public class UserRresult
+    public class UserResult
     {
 
         public string result { get; set; }
         public string name { get; set; }
         public string email { get; set; }
-        public List<PackageItemRresult> package { get; set; }
+        public List<PackageItemResult> package { get; set; }
 
     }
 
@@ -39,7 +39,7 @@ namespace BrivaFen.Models
         public static string email;
         public static string result;
         /// <summary>
-        /// Holds PackageItem, not PackageItemRresult, so parsed packages must be converted before
+        /// Holds PackageItem, not PackageItemResult, so parsed packages must be converted before
         /// adding.
         /// </summary>
         public static ObservableCollection<PackageItem> packages = new ObservableCollection<PackageItem>();

@@ -64,17 +64,17 @@ namespace BrivaFen.Services
         public static void GetUser(string[] arg)
         {
             JavaScriptSerializer serializer = new JavaScriptSerializer();
-            UserRresult rusult = serializer.Deserialize<UserRresult>(arg[0]);
+            UserResult result = serializer.Deserialize<UserResult>(arg[0]);
 
             Users Users = new Users();
-            Users.Name = rusult.name;
-            Users.Email = rusult.email;
-            Users.Result = rusult.result;
+            Users.Name = result.name;
+            Users.Email = result.email;
+            Users.Result = result.result;
 
             Users.Packages = new System.Collections.ObjectModel.ObservableCollection<PackageItem>();
 
             int num = 0;
-            foreach (PackageItemRresult pik in rusult.package)
+            foreach (PackageItemResult pik in result.package)
             {
                 PackageItem Package = new PackageItem();
                 Package.Package = pik.package;
