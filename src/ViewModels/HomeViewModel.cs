@@ -54,7 +54,7 @@ namespace BrivaFen.ViewModels
             Commands.Add("RefreshCommand", new Command(RefreshCommand));
             Commands.Add("BuyBtnClick", new Command(BuyBtnClick));
             PropertyChanged += HomeViewModel_PropertyChanged;
-            SelectProxyModePageViewMode.SelectProxyModeEvent += SelectProxyModePageViewMode_SelectProxyModeEvent;
+            SelectProxyModePageViewModel.SelectProxyModeEvent += SelectProxyModePageViewModel_SelectProxyModeEvent;
 
             MessagingCenter.Subscribe<ReceiveFilter, string[]>(this, "UpdateUserDataSuccess", (ReceiveFilter sender,string[] arg) => {
                 this.UpdateUserDataSuccess(arg);
@@ -398,7 +398,7 @@ namespace BrivaFen.ViewModels
 
          
         }
-        private void SelectProxyModePageViewMode_SelectProxyModeEvent(int id)
+        private void SelectProxyModePageViewModel_SelectProxyModeEvent(int id)
         {
             if (Is_connect)
             {

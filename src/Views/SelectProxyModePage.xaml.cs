@@ -13,7 +13,7 @@ namespace BrivaFen.Views
 
             // The XAML binds Items, Height_request and Commands[Select] against this context, so
             // it must expose them.
-            BindingContext = new SelectProxyModePageViewMode();
+            BindingContext = new SelectProxyModePageViewModel();
         }
     }
 }

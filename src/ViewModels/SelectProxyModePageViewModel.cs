@@ -7,13 +7,13 @@ using System.Collections.ObjectModel;
 using BrivaFen.Models;
 namespace BrivaFen.ViewModels
 {
-    class SelectProxyModePageViewMode : ViewModelBase
+    class SelectProxyModePageViewModel : ViewModelBase
     {
 
 
         public ObservableCollection<ProxyModeItem> items = new ObservableCollection<ProxyModeItem>();
         public int height_request;
-        public SelectProxyModePageViewMode():base()
+        public SelectProxyModePageViewModel():base()
         {
             Items = new ObservableCollection<ProxyModeItem>(new ProxyModeItem[] {
                 new ProxyModeItem() { Id = 0, Name = Localization.AppResources.proxy, Describe = Localization.AppResources.proxy_describe , Status="",Enable=true},
