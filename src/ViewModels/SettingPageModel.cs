@@ -17,7 +17,7 @@ namespace BrivaFen.ViewModels
         string tag = "SettingPageModel";
         public SettingPageModel()
         {
-            Commands.Add("SignUp", new Command(SignUp));
+            Commands.Add("SignOut", new Command(SignOut));
             Commands.Add("HomeClick", new Command(HomeClick));
             Commands.Add("ConnectClick", new Command(ConnectClick));
             Commands.Add("FacebookClick", new Command(FacebookClick));
@@ -79,7 +79,7 @@ namespace BrivaFen.ViewModels
         /// Order matters. Stored data and the server connection go first, then the user object is
         /// reset, then the tunnel is told to stop. The login page comes last.
         /// </summary>
-        void SignUp(object obj)
+        void SignOut(object obj)
         {
             Settings.Clear();
             Global.EasyClient.Close();
