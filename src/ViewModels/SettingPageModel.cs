@@ -18,8 +18,8 @@ namespace BrivaFen.ViewModels
         public SettingPageModel()
         {
             Commands.Add("SignOut", new Command(SignOut));
-            Commands.Add("HomeClick", new Command(HomeClick));
-            Commands.Add("ConnectClick", new Command(ConnectClick));
+            Commands.Add("WebsiteClick", new Command(WebsiteClick));
+            Commands.Add("FeedbackClick", new Command(FeedbackClick));
             Commands.Add("FacebookClick", new Command(FacebookClick));
             // Read once at construction, so the shown version is the installed build's version
             // string.
@@ -51,7 +51,7 @@ namespace BrivaFen.ViewModels
                 Log.Error(tag, e.Message);
             } 
         }
-        void ConnectClick(object obj)
+        void FeedbackClick(object obj)
         {
             try
             {
@@ -63,7 +63,7 @@ namespace BrivaFen.ViewModels
                 Log.Error(tag, e.Message);
             }
         }
-        void HomeClick(object obj)
+        void WebsiteClick(object obj)
         {
             try
             {
