@@ -303,7 +303,7 @@ namespace BrivaFen.ViewModels
             (sender as NodeItem).Isconnect = "√";
             var selectNodeItem = sender as NodeItem;
             var i = Items[selectNodeItem.groupId].Nodes.IndexOf(selectNodeItem);
-            Settings.SelectNode = (sender as NodeItem).name;
+            Settings.SelectNode = selectNodeItem.name;
             Settings.SelectNodeID = i;
             Settings.SelectGroupID = selectNodeItem.groupId;
             if (this.Is_connect)
@@ -341,9 +341,7 @@ namespace BrivaFen.ViewModels
                 timer.Interval = 10000;
                 timer.Elapsed += Timer_Elapsed;
                 timer.Start();
-                string un = Settings.Email;
-                string ps = Settings.Password;
-                Global.EasyClient.Send(Encoding.UTF8.GetBytes("LOGIN:" + un + "," + ps + "\r\n"));
+                Global.EasyClient.Send(Encoding.UTF8.GetBytes("LOGIN:" + Settings.Email + "," + Settings.Password + "\r\n"));
             }
             else
             {
@@ -352,9 +350,7 @@ namespace BrivaFen.ViewModels
                 timer.Elapsed += Timer_Elapsed;
                 timer.Start();
                 await Global.EasyClient.ConnectAsync(new IPEndPoint(IPAddress.Parse(Common.getIP(Settings.ServerAddr)), Settings.ServerPort));
-                string un = Settings.Email;
-                string ps = Settings.Password;
-                Global.EasyClient.Send(Encoding.UTF8.GetBytes("LOGIN:" + un + "," + ps + "\r\n"));
+                Global.EasyClient.Send(Encoding.UTF8.GetBytes("LOGIN:" + Settings.Email + "," + Settings.Password + "\r\n"));
             }
         }
 
