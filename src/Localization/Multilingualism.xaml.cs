@@ -22,7 +22,7 @@ namespace BrivaFen.Localization
 		    // The culture is always en-US here; the replace only matters for underscore-style
 		    // names like es_ES.
 		    var netLanguage = "en_US";
-			netLanguage = netLanguage.ToString().Replace("_", "-"); // turns es_ES into es-ES
+			netLanguage = netLanguage.Replace("_", "-"); // turns es_ES into es-ES
 			return new CultureInfo (netLanguage);
 		}
 	}

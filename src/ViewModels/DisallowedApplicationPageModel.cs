@@ -64,16 +64,16 @@ namespace BrivaFen.ViewModels
 
         private void Select(object obj)
         {
-            var e = obj as PackageAppInfo;
-            if (SelectItems.Where(x=>x.PackageName==e.PackageName).Count()>0)
+            var app = obj as PackageAppInfo;
+            if (SelectItems.Where(x=>x.PackageName==app.PackageName).Count()>0)
             {
                 Console.WriteLine("已经有了");
                 return;
             }
             Console.WriteLine(Settings.VPN_DisallowedApplication);
             Global.DisallowedApplication = SelectItems;
-            Items.Remove(obj as PackageAppInfo);
-            SelectItems.Add(obj as PackageAppInfo);
+            Items.Remove(app);
+            SelectItems.Add(app);
             Settings.VPN_DisallowedApplication = Newtonsoft.Json.JsonConvert.SerializeObject(SelectItems);
         }
 
