@@ -21,7 +21,7 @@ namespace BrivaFen.ViewModels
             Commands.Add("NoSelect", new Command(NoSelect));
             Commands.Add("Search", new Command(Search));
 
-            Task.Run(new Action(() =>
+            Task.Run(() =>
             {
                 System.Collections.Generic.IEnumerable<PackageAppInfo> ins = Common.GetInstalledApps().Where(x => x.PackageName != Xamarin.Essentials.AppInfo.PackageName);
                 Items = new ObservableCollection<PackageAppInfo>(ins);
@@ -44,7 +44,7 @@ namespace BrivaFen.ViewModels
                     }
                 }
 
-            }));
+            });
 
         }
 

@@ -128,7 +128,7 @@ namespace BrivaFen.ViewModels
                     IsBlankProduct = false;
                     HaveProduct = true;
                     this.Items = Global.Users.Packages;
-                    Task.Run(new Action(() =>
+                    Task.Run(() =>
                     {
                         foreach (var item in this.Items)
                         {
@@ -169,7 +169,7 @@ namespace BrivaFen.ViewModels
                                 
                             }
                         }
-                    }));
+                    });
                     Console.WriteLine(this.Items.Count);
                     if (this.Items.Count>0)
                     {

@@ -24,11 +24,11 @@ namespace BrivaFen.ViewModels
                 new ProxyModeItem() { Id = 5, Name = Localization.AppResources.direct,Describe="中国名单。" , Enable=false, Height = "0" },
                 new ProxyModeItem() { Id = 6, Name = Localization.AppResources.direct,Describe="绕过 LAN & 中国 & AD 块。" , Enable=false, Height = "0" }
             });
-            Task.Run(new Action(() =>
+            Task.Run(() =>
             {
                 Commands.Add("Select", new Command(Select));
                 Items[Settings.RuteMode].Status = "√";
-            }));
+            });
 
         }
         public ObservableCollection<ProxyModeItem> Items
