@@ -49,15 +49,15 @@ namespace BrivaFen.ViewModels
         }
         private void Select(object sender)
         {
-            var v = sender as ProxyModeItem;
-            Settings.RuteMode = v.id;
+            var mode = sender as ProxyModeItem;
+            Settings.RuteMode = mode.id;
             
             foreach (var item in Items)
             {
                 item.Status = "";
             }
-            SelectProxyModeEvent(v.id);
-            v.Status = "√";
+            SelectProxyModeEvent(mode.id);
+            mode.Status = "√";
             Shell.Current.SendBackButtonPressed();
         }
         public delegate void SelectProxyModeDelegate(int id);
