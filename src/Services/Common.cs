@@ -51,7 +51,7 @@ namespace BrivaFen.Services
                 JavaScriptSerializer serializer = new JavaScriptSerializer();
                 result = serializer.Deserialize<IPInfo>(get);
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
 
