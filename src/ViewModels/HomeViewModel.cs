@@ -333,22 +333,16 @@ namespace BrivaFen.ViewModels
 
         private async void RefreshCommand(object obj)
         {
-
+            timer = new System.Timers.Timer();
+            timer.Interval = 10000;
+            timer.Elapsed += Timer_Elapsed;
+            timer.Start();
             if (Global.EasyClient.IsConnected)
             {
-
-                timer = new System.Timers.Timer();
-                timer.Interval = 10000;
-                timer.Elapsed += Timer_Elapsed;
-                timer.Start();
                 Global.EasyClient.Send(Encoding.UTF8.GetBytes("LOGIN:" + Settings.Email + "," + Settings.Password + "\r\n"));
             }
             else
             {
-                timer = new System.Timers.Timer();
-                timer.Interval = 10000;
-                timer.Elapsed += Timer_Elapsed;
-                timer.Start();
                 await Global.EasyClient.ConnectAsync(new IPEndPoint(IPAddress.Parse(Common.getIP(Settings.ServerAddr)), Settings.ServerPort));
                 Global.EasyClient.Send(Encoding.UTF8.GetBytes("LOGIN:" + Settings.Email + "," + Settings.Password + "\r\n"));
             }
